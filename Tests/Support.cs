@@ -278,10 +278,25 @@ namespace Tests
             Ui.WaitFor(() => Control<Label>("versionlabel").Text.StartsWith("Version: ") && Control<Label>("label2").Text == "CONNECTED ");
         }
 
-        /// <summary>Clicks a button without waiting, as its handler may open a modal window.</summary>
+        /// <summary>
+        /// Clicks a button as soon as it can be clicked (a listing keeps the tabs busy for a
+        /// moment), without waiting for its handler, which may open a modal window.
+        /// </summary>
         public void Click(string button)
         {
-            Ui.Post(() => Control<Button>(button).PerformClick());
+            Wait.Until(() =>
+            {
+                int state = 0;
+                Ui.Post(() =>
+                {
+                    Button target = Control<Button>(button);
+                    state = target.Enabled && target.Parent.Enabled ? 1 : 2;
+                    if (state == 1)
+                        target.PerformClick();
+                });
+                Wait.Until(() => state != 0);
+                return state == 1;
+            });
         }
 
         public void SelectTab(string tabPage)
