@@ -255,7 +255,7 @@ namespace Tests
                 Ui.Run(() => app.Form.Set("filelist", new System.Collections.Generic.List<string> { "/nonexistent/missing.png", files[0] }));
                 Ui.Post(() => app.Form.Call("upload_files", "/opt/icons/usr/"));
                 Assert.Contains("Cannot open", Ui.CloseMessageBox());
-                Assert.Equal(0, Ui.Run(() => app.Form.Get<System.Collections.Generic.List<string>>("filelist").Count));
+                Ui.WaitFor(() => app.Form.Get<System.Collections.Generic.List<string>>("filelist").Count == 0, 5);
             }
         }
     }

@@ -102,12 +102,13 @@ namespace Tests
         {
             Form box = null;
             WaitFor(() => (box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm")) != null);
-            return Run(() =>
+            string text = Run(() =>
             {
-                string text = box.Get<string>("msgbox_text");
                 box.Close();
-                return text;
+                return box.Get<string>("msgbox_text");
             });
+            WaitFor(() => !Application.OpenForms.Cast<Form>().Contains(box));
+            return text;
         }
     }
 
