@@ -75,15 +75,12 @@ namespace Tests
 
         public static void WaitFor(Func<bool> condition, int seconds = 15)
         {
-            DateTime end = DateTime.Now.AddSeconds(seconds);
-            while (!Run(condition))
+            Wait.Until(() =>
             {
                 if (failure != null)
                     throw new TargetInvocationException(failure);
-                if (DateTime.Now > end)
-                    throw new TimeoutException("Condition not met in " + seconds + " s");
-                Thread.Sleep(50);
-            }
+                return Run(condition);
+            }, seconds);
         }
 
         /// <summary>Waits for a file dialog and answers it as a user types a name and presses OK.</summary>
