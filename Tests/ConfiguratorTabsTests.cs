@@ -25,10 +25,15 @@ namespace Tests
             return File.Exists(file) && File.ReadAllText(file) == "content of " + name;
         }
 
+        /// <summary>Selects as a mouse does: the press moves focus to the list box first.</summary>
         static void Select(Configurator app, string listBox, string item)
         {
             Ui.WaitFor(() => app.Control<ListBox>(listBox).Items.Contains(item));
-            Ui.Run(() => app.Control<ListBox>(listBox).SelectedItem = item);
+            Ui.Run(() =>
+            {
+                app.Control<ListBox>(listBox).Focus();
+                app.Control<ListBox>(listBox).SelectedItem = item;
+            });
         }
 
         static void Click(Configurator app, string tabPage, string button)
@@ -99,6 +104,8 @@ namespace Tests
             {
                 panel.Put("/opt/icons/usr/old.png", new byte[] { 1 });
                 app.Connect(panel);
+                app.SelectTab("tabPage4");
+                Ui.WaitFor(() => app.Items("usericonsbox").SequenceEqual(new[] { "old.png" }));
                 Click(app, "tabPage4", "upload_icons_button");
                 Ui.Answer(app.OpenDialog, Files("lamp.png"));
                 Wait.Until(() => Holds(panel, "/opt/icons/usr/lamp.png", "lamp.png"));
@@ -202,6 +209,15 @@ namespace Tests
                 Ui.Answer(app.OpenDialog, Path.Combine(dir, "with.tgz"));
                 Wait.Until(() => File.Exists(panel.Local("/tmp/update.tgz")) && new FileInfo(panel.Local("/tmp/update.tgz")).Length == new FileInfo(Path.Combine(dir, "with.tgz")).Length);
                 Assert.Equal(File.ReadAllBytes(Path.Combine(dir, "with.tgz")), File.ReadAllBytes(panel.Local("/tmp/update.tgz")));
+                app.WaitUntilReady();
+
+                File.WriteAllBytes(Path.Combine(dir, "empty.tgz"), new byte[0]);
+                Click(app, "tabPage7", "upload_snapshot_button");
+                Ui.Answer(app.OpenDialog, Path.Combine(dir, "empty.tgz"));
+                Wait.Until(() => new FileInfo(panel.Local("/tmp/update.tgz")).Length == 0);
+                panel.Put("/opt/languages/usr/en.txt", new byte[] { 1 });
+                Click(app, "tabPage8", "listlanguagesbutton");
+                Ui.WaitFor(() => app.Items("languagebox").SequenceEqual(new[] { "en.txt" }));
             }
         }
 

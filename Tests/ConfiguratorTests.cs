@@ -215,7 +215,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Reboot_SendsRebootAndClosesPort()
+        public void Reboot_SendsRebootAndClosesPort_ConnectReadsVersionAgain()
         {
             using (PanelStandIn panel = new PanelStandIn("3.8"))
             using (Configurator app = new Configurator())
@@ -226,6 +226,10 @@ namespace Tests
                 Assert.False(PortOpen(app));
                 Assert.Equal(0, Ui.Run(() => app.Control<ComboBox>("comboBox1").SelectedIndex));
                 Assert.False(Ui.Run(() => app.Control<Button>("connect_button").Enabled));
+
+                app.Connect(panel);
+                Assert.Equal("Version: 3.8", app.Text("versionlabel"));
+                Assert.Equal(2, panel.Commands.Count(c => c == "get /opt/config/version_history"));
             }
         }
 

@@ -86,20 +86,28 @@ namespace Tests
         }
 
         [Fact]
-        public void DataCount_CappedAtRoomLeft()
+        public void DataCount_EqualsDataBytesInRecord()
         {
-            Assert.Equal(11, Procedure.CreatePropWriteDirectProcedure(1, 2, 0, new byte[20]).ProcedureData[5]);
+            byte[] data = Enumerable.Repeat((byte)0xFF, 20).ToArray();
+            foreach (Procedure procedure in new[] {
+                Procedure.CreatePropWriteDirectProcedure(1, 2, 0x123, data),
+                Procedure.CreatePropWriteVerifyDirectProcedure(1, 2, 0, data),
+                Procedure.CreatePropCompareDirectProcedure(1, 2, 0, data),
+                Procedure.CreateInvokeFunctionPropDirectProcedure(1, 2, data) })
+            {
+                Assert.Equal(10, procedure.ProcedureData[5]);
+                Assert.Equal(10, procedure.ProcedureData.Skip(6).Count(b => b == 0xFF));
+            }
             Assert.Equal(3, Procedure.CreatePropCompareDirectProcedure(1, 2, 0, new byte[3]).ProcedureData[5]);
-            Assert.Equal(12, Procedure.CreateInvokeFunctionPropDirectProcedure(1, 2, new byte[20]).ProcedureData[5]);
         }
 
         [Fact]
-        public void Adm1Code_MasksOnlyLoadSegmentAndUnload()
+        public void Adm1Code_MasksLoadLoadCompletedSegmentAndUnload()
         {
             Assert.Equal(Codes.ADM1_Load, Procedure.CreateLoadProcedure(5).EibAdm1Code);
             Assert.Equal(Codes.ADM1_Segment, Procedure.CreateTaskControl1Procedure(2, 0, 0).EibAdm1Code);
             Assert.Equal(Codes.ADM1_Unload, Procedure.CreateUnloadProcedure(7).EibAdm1Code);
-            Assert.Equal((Codes)0x32, Procedure.CreateLoadCompletedProcedure(3).EibAdm1Code);
+            Assert.Equal(Codes.ADM1_LoadCompleted, Procedure.CreateLoadCompletedProcedure(3).EibAdm1Code);
         }
 
         [Fact]

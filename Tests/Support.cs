@@ -278,7 +278,8 @@ namespace Tests
 
         /// <summary>
         /// Clicks a button as soon as it can be clicked (a listing keeps the tabs busy for a
-        /// moment), without waiting for its handler, which may open a modal window.
+        /// moment), without waiting for its handler, which may open a modal window. As a mouse
+        /// does, the press moves focus to the button first.
         /// </summary>
         public void Click(string button)
         {
@@ -290,7 +291,10 @@ namespace Tests
                     Button target = Control<Button>(button);
                     state = target.Enabled && target.Parent.Enabled ? 1 : 2;
                     if (state == 1)
+                    {
+                        target.Focus();
                         target.PerformClick();
+                    }
                 });
                 Wait.Until(() => state != 0);
                 return state == 1;

@@ -253,7 +253,6 @@ namespace WindowsFormsApplication1
             this.tabPage2.TabIndex = 1;
             this.tabPage2.Text = "Screensaver";
             this.tabPage2.UseVisualStyleBackColor = true;
-            this.tabPage2.Enter += new System.EventHandler(this.listscrbutton_Click);
             // 
             // listscrbutton
             // 
@@ -318,7 +317,6 @@ namespace WindowsFormsApplication1
             this.tabPage4.TabIndex = 3;
             this.tabPage4.Text = "User Icons";
             this.tabPage4.UseVisualStyleBackColor = true;
-            this.tabPage4.Enter += new System.EventHandler(this.list_icons_button_Click);
             // 
             // usericonsbox
             // 
@@ -372,7 +370,6 @@ namespace WindowsFormsApplication1
             this.tabPage5.TabIndex = 4;
             this.tabPage5.Text = "Logic";
             this.tabPage5.UseVisualStyleBackColor = true;
-            this.tabPage5.Enter += new System.EventHandler(this.listfunctionsbutton_Click);
             // 
             // functions_listbox
             // 
@@ -509,7 +506,6 @@ namespace WindowsFormsApplication1
             this.tabPage8.TabIndex = 7;
             this.tabPage8.Text = "Languages";
             this.tabPage8.UseVisualStyleBackColor = true;
-            this.tabPage8.Enter += new System.EventHandler(this.listlanguagesbutton_Click);
             // 
             // languagebox
             // 

@@ -203,12 +203,13 @@ namespace WindowsFormsApplication1
                         // The device drives the transfer: txindex restarts at 0, the first line is
                         // sent now, and each UPDATE:CONT asks for exactly one more line. With a
                         // 320-byte file the first 32-byte line shows 32 * 100 / 320 = 10 %. The
-                        // size check keeps an empty file from dividing by zero.
+                        // size is taken before the first line, which closes an empty file, and its
+                        // check keeps that file from dividing by zero.
                         txindex = 0;
                         if (update_from_file)
                         {
-                            put_file_line();
                             int size = (int) strm.Length;
+                            put_file_line();
 
                             if (size != 0)
                             {
@@ -1068,6 +1069,12 @@ namespace WindowsFormsApplication1
                 if (serialPort1.IsOpen)
                     serialPort1.Write("ls /opt/bin/logic/functions\n");
             }
+            else if (((TabControl)sender).SelectedTab.Name.Equals("tabPage2"))  // Screensaver
+                listscrbutton_Click(sender, e);
+            else if (((TabControl)sender).SelectedTab.Name.Equals("tabPage4"))  // User Icons
+                list_icons_button_Click(sender, e);
+            else if (((TabControl)sender).SelectedTab.Name.Equals("tabPage8"))  // Languages
+                listlanguagesbutton_Click(sender, e);
         }
 
         /// <summary>
@@ -1274,6 +1281,8 @@ namespace WindowsFormsApplication1
             	serialPort1.Write("reboot\n");
         	}
         	serialPort1.Close();
+            // Reset so the next connect reads the version again.
+            currentver = 0;
             set_connection_active(connstate.CHOOSE);
         }
 

@@ -179,8 +179,8 @@ namespace WELROTRO.DownloadImageHelper
     {
       byte [] buffer = new byte [ 1 ];
       UInt32 uiStateMachineIndex = (UInt32) stateMachineIndex;
-      // LoadCompleted code 2 goes in the low nibble. Example: index 3 gives 0x32. EibAdm1Code does
-      // not mask code 2, so this record reads back as the whole byte 0x32.
+      // LoadCompleted code 2 goes in the low nibble. Example: index 3 gives 0x32. EibAdm1Code masks
+      // the index away, so this record reads back as ADM1_LoadCompleted.
       uint data = uiStateMachineIndex << 4 | 2 ; 
       buffer [ 0 ] = Convert.ToByte ( data );
       return new Procedure ( buffer );
@@ -449,9 +449,9 @@ namespace WELROTRO.DownloadImageHelper
       buffer [ 1 ] = propertyID;
       buffer [ 2 ] = (byte) ( ( start >> 8 ) & 0xff );
       buffer [ 3 ] = (byte) ( start & 0xff );
-      // The count byte is the data length, capped at 16 minus 5 = 11. A null data array throws
-      // before anything is copied.
-      buffer [ 4 ] = GetDataCount ( data, 5 );
+      // The count byte is the data length, capped at 16 minus 6 = 10, the record bytes from byte 6.
+      // A null data array throws before anything is copied.
+      buffer [ 4 ] = GetDataCount ( data, 6 );
       CopyDataWithTargetOffset ( data, buffer, 5 );
       return new Procedure ( EibAdm1Codes.ADM1_PropWrite, buffer );
     }
@@ -616,7 +616,7 @@ namespace WELROTRO.DownloadImageHelper
       buffer [ 1 ] = propertyID;
       buffer [ 2 ] = (byte) ( ( start >> 8 ) & 0xff );
       buffer [ 3 ] = (byte) ( start & 0xff );
-      buffer [ 4 ] = GetDataCount ( data, 5 );
+      buffer [ 4 ] = GetDataCount ( data, 6 );
       CopyDataWithTargetOffset ( data, buffer, 5 );
       return new Procedure ( EibAdm1Codes.ADM1_PropWriteVerify, buffer );
     }
@@ -723,7 +723,7 @@ namespace WELROTRO.DownloadImageHelper
       buffer [ 1 ] = propertyID;
       buffer [ 2 ] = (byte) ( ( start >> 8 ) & 0xff );
       buffer [ 3 ] = (byte) ( start & 0xff );
-      buffer [ 4 ] = GetDataCount ( data, 5 );
+      buffer [ 4 ] = GetDataCount ( data, 6 );
       CopyDataWithTargetOffset ( data, buffer, 5 );
       return new Procedure ( EibAdm1Codes.ADM1_PropCompare, buffer );
     }
@@ -1406,8 +1406,8 @@ namespace WELROTRO.DownloadImageHelper
       buffer [ 0 ] = 4;
       buffer [ 1 ] = objectIndex;
       buffer [ 2 ] = propertyID;
-      // The count byte is the data length, capped at 16 minus 4 = 12.
-      buffer [ 3 ] = GetDataCount ( data, 4 );
+      // Data starts at payload byte 4, which is record byte 6: the count is capped at 16 minus 6 = 10.
+      buffer [ 3 ] = GetDataCount ( data, 6 );
       CopyDataWithTargetOffset ( data, buffer, 4 );
       return new Procedure ( EibAdm1ExtendedCodes.ADM1_InvokeFunctionPropDirect, buffer );
     }
@@ -1462,7 +1462,7 @@ namespace WELROTRO.DownloadImageHelper
     /// <param name="offsetInProcedureData">The target data offset.</param>
     static byte GetDataCount ( byte[] sourceData, int offsetInProcedureData )
     {
-      // The cap is the record length minus the given offset. Example: offset 5 gives 11. A shorter
+      // The cap is the record length minus the given offset. Example: offset 6 gives 10. A shorter
       // array returns its own length, and an empty array returns 0.
       int targetBufferSize = (int) ( MaxProcedureLength - offsetInProcedureData );
       if (sourceData.GetLength(0) < targetBufferSize)
@@ -1556,11 +1556,12 @@ namespace WELROTRO.DownloadImageHelper
     {
       get
       {
-        // Records whose low nibble is 1, 3 or 4 are Load, Segment and Unload records, which carry
-        // the state-machine index in the high nibble. Masking recovers the code whatever the index
-        // is. For example, 0x24 (Unload, index 2) reads as ADM1_Unload. Every other record is
-        // decoded from the whole first byte.
+        // Records whose low nibble is 1, 2, 3 or 4 are Load, LoadCompleted, Segment and Unload
+        // records, which carry the state-machine index in the high nibble. Masking recovers the code
+        // whatever the index is. For example, 0x24 (Unload, index 2) reads as ADM1_Unload. Every
+        // other record is decoded from the whole first byte.
         if (( this._procedureData [ 0 ] & 0x0f ) == 1 ||
+           ( this._procedureData [ 0 ] & 0x0f ) == 2 ||
            ( this._procedureData [ 0 ] & 0x0f ) == 3 ||
            ( this._procedureData [ 0 ] & 0x0f ) == 4 )
         {
