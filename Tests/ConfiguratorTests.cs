@@ -234,6 +234,20 @@ namespace Tests
         }
 
         [Fact]
+        public void EmptyVersionReply_LeavesVersionUnread()
+        {
+            using (Configurator app = new Configurator())
+            {
+                Ui.Run(() =>
+                {
+                    app.Form.Set("RxString", "GET:/opt/config/version_history:START\nGET:/opt/config/version_history:DONE\n");
+                    app.Form.Call("TestRx", null, EventArgs.Empty);
+                });
+                Assert.Equal(0, Ui.Run(() => app.Form.Get<int>("currentver")));
+            }
+        }
+
+        [Fact]
         public void HexLines_OddDigitDroppedAndBadPairSkipped()
         {
             using (Configurator app = new Configurator())

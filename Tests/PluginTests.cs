@@ -142,10 +142,28 @@ namespace Tests
             using (PanelStandIn silent = new PanelStandIn(null, silent: true))
             {
                 HostCall host = new HostCall();
+                bool closedOffUiThread = false;
+                Ui.Run(() => host.Dialog.FormClosing += (sender, e) => closedOffUiThread |= host.Dialog.InvokeRequired);
                 host.Connect(silent.Port);
                 host.WaitDone(5);
                 Assert.Equal("No Connection", host.Error.Message);
+                Assert.False(closedOffUiThread);
             }
+        }
+
+        [Fact]
+        public void EmptyVersionReply_LeavesDialogUnconnected()
+        {
+            HostCall host = new HostCall();
+            Ui.Run(() =>
+            {
+                host.Dialog.Set("RxString", "GET:/opt/config/version_history:START\nGET:/opt/config/version_history:DONE\n");
+                host.Dialog.Call("TestRx", null, EventArgs.Empty);
+            });
+            Assert.Equal(0, Ui.Run(() => host.Dialog.Get<int>("currentver")));
+            Assert.False(Ui.Run(() => host.Control<Button>("usbbutton").Enabled));
+            Ui.Run(() => host.Dialog.Close());
+            host.WaitDone();
         }
     }
 }

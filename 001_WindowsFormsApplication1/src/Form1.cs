@@ -18,6 +18,14 @@ namespace WindowsFormsApplication1
         private int actver = 2008;
         private int minver = 2002;
         private string RxString;
+        /// <summary>
+        /// Guards RxString, which the serial port's thread fills and TestRx empties, and rxposted.
+        /// </summary>
+        private readonly object rxlock = new object();
+        /// <summary>
+        /// A TestRx call is waiting on the UI thread; it takes everything received until it runs.
+        /// </summary>
+        private bool rxposted;
         private byte[] buffer = new Byte[128];
         /// <summary>
         /// Bytes sent in the current upload; reset by every START reply.
@@ -163,11 +171,16 @@ namespace WindowsFormsApplication1
             // Waits until the buffer ends in a newline or "DONE"; until then the partial text
             // stays in RxString and is completed by the next chunk. Once past this check, the
             // whole buffer is split and cleared.
-            if (!(RxString.EndsWith(("\n")) || RxString.EndsWith("DONE")))
-                return;
+            string[] stringArray;
+            lock (rxlock)
+            {
+                rxposted = false;
+                if (!(RxString.EndsWith(("\n")) || RxString.EndsWith("DONE")))
+                    return;
 
-            string[] stringArray = RxString.Split('\n');
-            RxString = "";
+                stringArray = RxString.Split('\n');
+                RxString = "";
+            }
             foreach (string st1 in stringArray)
             {
                 string st = st1.Trim();
@@ -346,13 +359,13 @@ namespace WindowsFormsApplication1
                                 // Version text "major.minor" becomes major * 1000 + minor: "2.8"
                                 // gives 2008 and "3.12" gives 3012. A non-numeric minor such as
                                 // "2.x" gives 2000, and text with no dot keeps only the major
-                                // number. int.Parse accepts surrounding whitespace, so a trailing
-                                // newline still parses.
+                                // number. int.TryParse accepts surrounding whitespace, so a
+                                // trailing newline still parses. An empty reply or a non-numeric
+                                // major part leaves currentver at 0, and ConnectionTimer then
+                                // closes the port.
                                 string[] splitstring = s.Split('.');
-                                if (splitstring.Count() != 0)
+                                if (splitstring.Count() != 0 && int.TryParse(splitstring[0], out currentver))
                                 {
-                                    currentver = int.Parse(splitstring[0]);
-
                                     if (splitstring.Count() > 1)
                                     {
                                         try
@@ -395,7 +408,7 @@ namespace WindowsFormsApplication1
                                     mapi.AddAttachment(saveFileDialog1.FileName);
                                     mapi.AddRecipientTo("info@vendor.example");
                                     bool retVal = mapi.SendMailPopup("servicemail to garvinor","KNX Config " + versionlabel.Text);
-                                    saveFileDialog1.InitialDirectory = saveFileDialog1.FileName;
+                                    saveFileDialog1.InitialDirectory = Path.GetDirectoryName(saveFileDialog1.FileName);
                                 }
                             }
                             else if (words[1].Equals("snapshot"))
@@ -407,7 +420,7 @@ namespace WindowsFormsApplication1
                                     byte[] b1 = fileb.ToArray();
                                     myStream.Write(b1, 0, b1.Length);
                                     myStream.Close();
-                                    saveFileDialog1.InitialDirectory = saveFileDialog1.FileName;
+                                    saveFileDialog1.InitialDirectory = Path.GetDirectoryName(saveFileDialog1.FileName);
                                 }
                             }
                             else
@@ -420,7 +433,7 @@ namespace WindowsFormsApplication1
                                     byte[] b1 = fileb.ToArray();
                                     myStream.Write(b1, 0, b1.Length);
                                     myStream.Close();
-                                    saveFileDialog1.InitialDirectory = saveFileDialog1.FileName;
+                                    saveFileDialog1.InitialDirectory = Path.GetDirectoryName(saveFileDialog1.FileName);
                                 }
                             }
                             else
@@ -433,7 +446,7 @@ namespace WindowsFormsApplication1
                                     byte[] b1 = fileb.ToArray();
                                     myStream.Write(b1, 0, b1.Length);
                                     myStream.Close();
-                                    saveFileDialog1.InitialDirectory = saveFileDialog1.FileName;
+                                    saveFileDialog1.InitialDirectory = Path.GetDirectoryName(saveFileDialog1.FileName);
                                 }
                             }
                             else
@@ -446,7 +459,7 @@ namespace WindowsFormsApplication1
                                     byte[] b1 = fileb.ToArray();
                                     myStream.Write(b1, 0, b1.Length);
                                     myStream.Close();
-                                    saveFileDialog1.InitialDirectory = saveFileDialog1.FileName;
+                                    saveFileDialog1.InitialDirectory = Path.GetDirectoryName(saveFileDialog1.FileName);
                                 }
                             }
                         }
@@ -632,14 +645,22 @@ namespace WindowsFormsApplication1
 
         /// <summary>
         /// Runs on the serial port's worker thread. ReadExisting returns whatever has arrived, so a
-        /// chunk may hold part of a line or several lines. The text is buffered in RxString, and
-        /// TestRx is run on the UI thread through Invoke because it touches controls.
+        /// chunk may hold part of a line or several lines. The text is buffered in RxString in the
+        /// order it arrives, and TestRx is run on the UI thread through BeginInvoke because it
+        /// touches controls, one call at a time. This thread does not wait for it, so closing the
+        /// port from the UI thread cannot hang.
         /// </summary>
         private void serialPort1_DataReceived(object sender, SerialDataReceivedEventArgs e)
         {
             string input = serialPort1.ReadExisting();
-            RxString += input;
-            Invoke((EventHandler)(TestRx));
+            lock (rxlock)
+            {
+                RxString += input;
+                if (rxposted)
+                    return;
+                rxposted = true;
+            }
+            BeginInvoke((EventHandler)(TestRx));
         }
 
         /// <summary>
@@ -676,7 +697,7 @@ namespace WindowsFormsApplication1
                 if (openFileDialog1.ShowDialog() != DialogResult.OK)
                     return;
 
-                openFileDialog1.InitialDirectory = openFileDialog1.FileName;
+                openFileDialog1.InitialDirectory = Path.GetDirectoryName(openFileDialog1.FileName);
 
                 filelist.Clear();
 
@@ -701,7 +722,7 @@ namespace WindowsFormsApplication1
                 if (openFileDialog1.ShowDialog() != DialogResult.OK)
                     return;
 
-                openFileDialog1.InitialDirectory = openFileDialog1.FileName;
+                openFileDialog1.InitialDirectory = Path.GetDirectoryName(openFileDialog1.FileName);
 
                 foreach (string st in openFileDialog1.FileNames)
                 {
@@ -723,7 +744,7 @@ namespace WindowsFormsApplication1
             if (openFileDialog1.ShowDialog() != DialogResult.OK)
                 return;
 
-            openFileDialog1.InitialDirectory = openFileDialog1.FileName;
+            openFileDialog1.InitialDirectory = Path.GetDirectoryName(openFileDialog1.FileName);
 
             filelist.Clear();
             filelist.Add(openFileDialog1.FileName);
@@ -944,7 +965,7 @@ namespace WindowsFormsApplication1
             if (openFileDialog1.ShowDialog() != DialogResult.OK)
                 return;
 
-            openFileDialog1.InitialDirectory = openFileDialog1.FileName;
+            openFileDialog1.InitialDirectory = Path.GetDirectoryName(openFileDialog1.FileName);
 
             foreach (string st in openFileDialog1.FileNames)
             {
@@ -961,7 +982,7 @@ namespace WindowsFormsApplication1
             if (openFileDialog1.ShowDialog() != DialogResult.OK)
                 return;
 
-            openFileDialog1.InitialDirectory = openFileDialog1.FileName;
+            openFileDialog1.InitialDirectory = Path.GetDirectoryName(openFileDialog1.FileName);
 
             foreach (string st in openFileDialog1.FileNames)
             {
@@ -985,7 +1006,7 @@ namespace WindowsFormsApplication1
                 string s = dir + sname;
                 try
                 {
-                    strm = new FileStream(filelist.ElementAt(0), FileMode.Open);
+                    strm = new FileStream(filelist.ElementAt(0), FileMode.Open, FileAccess.Read);
                     filelist.RemoveAt(0);
                 }
                 catch (Exception e1)
@@ -1030,7 +1051,7 @@ namespace WindowsFormsApplication1
             if (openFileDialog1.ShowDialog() != DialogResult.OK)
                 return;
 
-            openFileDialog1.InitialDirectory = openFileDialog1.FileName;
+            openFileDialog1.InitialDirectory = Path.GetDirectoryName(openFileDialog1.FileName);
 
             foreach (string st in openFileDialog1.FileNames)
             {
@@ -1107,7 +1128,7 @@ namespace WindowsFormsApplication1
             }
             openFileDialog1.Filter = "";
 
-            openFileDialog1.InitialDirectory = openFileDialog1.FileName;
+            openFileDialog1.InitialDirectory = Path.GetDirectoryName(openFileDialog1.FileName);
 
             try
             {
@@ -1185,7 +1206,7 @@ namespace WindowsFormsApplication1
             if (openFileDialog1.ShowDialog() != DialogResult.OK)
                 return;
 
-            openFileDialog1.InitialDirectory = openFileDialog1.FileName;
+            openFileDialog1.InitialDirectory = Path.GetDirectoryName(openFileDialog1.FileName);
 
             foreach (string st in openFileDialog1.FileNames)
             {

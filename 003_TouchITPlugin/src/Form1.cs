@@ -135,6 +135,10 @@ namespace TouchITPlugin
         private int progressindex = 0;
         private System.Windows.Forms.Label USBlabel; 
         private string RxString;
+        /// <summary>
+        /// Guards RxString, which the serial port's thread fills and TestRx empties.
+        /// </summary>
+        private readonly object rxlock = new object();
         private int datalen;
         byte[] data;
         System.Timers.Timer tmr;
@@ -162,8 +166,10 @@ namespace TouchITPlugin
             comboBox1.SelectedIndex = 0;
             data = datain;
             set_connection_active(connstate.CHOOSE);
-            // System.Timers.Timer raises Elapsed on a thread-pool thread, not on the UI thread.
+            // The form as SynchronizingObject makes Elapsed run on the UI thread, which owns the
+            // form and txindex.
             tmr = new System.Timers.Timer(1000);
+            tmr.SynchronizingObject = this;
             tmr.Elapsed += OnTimedEvent;
             download_tmr = new System.Windows.Forms.Timer();
             download_tmr.Interval = 1000;
@@ -352,6 +358,9 @@ namespace TouchITPlugin
 
         private void Form1_FormClosing(object sender, FormClosingEventArgs e)
         {
+            // The timers would otherwise go on firing on the closed dialog.
+            tmr.Stop();
+            download_tmr.Stop();
             try
             {
                 if (this.serialPort1.IsOpen)
@@ -363,20 +372,25 @@ namespace TouchITPlugin
         private void serialPort1_DataReceived(object sender, SerialDataReceivedEventArgs e)
         {
             string res = serialPort1.ReadExisting();
-            // Text gathers until it ends with a newline, a carriage return or DONE. Then Invoke
-            // parses it on the UI thread.
-            RxString += res;        
-            if (RxString.EndsWith("\n") || RxString.EndsWith("DONE") || RxString.EndsWith("\r"))
-            {
-                this.Invoke(new EventHandler(TestRx));
-            }
+            // Text gathers in the order it arrives. TestRx runs on the UI thread through
+            // BeginInvoke, so closing the port never waits on this thread.
+            lock (rxlock)
+                RxString += res;
+            this.BeginInvoke(new EventHandler(TestRx));
         }
 
         private void TestRx(object sender, EventArgs e)
         {
-            // RxString is cleared here, so an unfinished last line is parsed as it stands.
-            string[] bufsplit = RxString.Split(new char[] { '\n' });
-            RxString = "";
+            // Text is parsed once it ends with a newline, a carriage return or DONE. RxString is
+            // cleared here, so an unfinished last line is parsed as it stands.
+            string[] bufsplit;
+            lock (rxlock)
+            {
+                if (!(RxString.EndsWith("\n") || RxString.EndsWith("DONE") || RxString.EndsWith("\r")))
+                    return;
+                bufsplit = RxString.Split(new char[] { '\n' });
+                RxString = "";
+            }
             string[] array = bufsplit;
             for (int j = 0; j < array.Length; j++)
             {
@@ -434,11 +448,12 @@ namespace TouchITPlugin
                             Encoding aEncoding = Encoding.ASCII;
                             string aText = aEncoding.GetString(barr);
                             string[] verparts = aText.Split(new char[] { '.' });
-                            if (verparts.Length != 0)
+                            // An empty reply or a non-numeric major part leaves currentver at 0
+                            // and the dialog unconnected.
+                            if (verparts.Length != 0 && int.TryParse(verparts[0], out currentver))
                             {
                                 // The text is read as major.minor. Example: "2.3" gives 2003, and
                                 // "2" alone gives 2.
-                                currentver = int.Parse(verparts[0]);
                                 if (verparts.Length > 1)
                                     currentver = 1000 * currentver + int.Parse(verparts[1]);
                                 serialPort1.Write("\n");

@@ -73,6 +73,7 @@ namespace TouchITPlugin
               // Only No, from the ETS button or the countdown, returns with the standard image.
               // Yes and Cancel, including closing the window, throw to stop it.
               DialogResult mydia = f1.ShowDialog();
+              f1.Dispose();
               if (mydia == DialogResult.Yes)
               {
                   throw new System.InvalidOperationException("USB-Download done");
