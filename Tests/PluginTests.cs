@@ -152,6 +152,20 @@ namespace Tests
         }
 
         [Fact]
+        public void NonNumericMinorVersion_ReadAsMajorOnly()
+        {
+            using (PanelStandIn panel = new PanelStandIn("2.x"))
+            {
+                HostCall host = new HostCall();
+                host.Connect(panel.Port);
+                Ui.WaitFor(() => host.Control<Label>("USBlabel").Text == "Version: 2.x");
+                Assert.Equal(2000, Ui.Run(() => host.Dialog.Get<int>("currentver")));
+                Ui.Run(() => host.Dialog.Close());
+                host.WaitDone();
+            }
+        }
+
+        [Fact]
         public void EmptyVersionReply_LeavesDialogUnconnected()
         {
             HostCall host = new HostCall();

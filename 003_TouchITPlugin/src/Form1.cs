@@ -452,10 +452,10 @@ namespace TouchITPlugin
                             // and the dialog unconnected.
                             if (verparts.Length != 0 && int.TryParse(verparts[0], out currentver))
                             {
-                                // The text is read as major.minor. Example: "2.3" gives 2003, and
-                                // "2" alone gives 2.
+                                // The text is read as major.minor. Example: "2.3" gives 2003, "2"
+                                // alone gives 2, and a non-numeric minor such as "2.x" gives 2000.
                                 if (verparts.Length > 1)
-                                    currentver = 1000 * currentver + int.Parse(verparts[1]);
+                                    currentver = 1000 * currentver + (int.TryParse(verparts[1], out int minor) ? minor : 0);
                                 serialPort1.Write("\n");
                                 USBlabel.Text = "Version: " + aText;
                                 set_connection_active(connstate.CONNECTED);
