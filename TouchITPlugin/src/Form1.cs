@@ -181,10 +181,7 @@ namespace TouchITPlugin
 
         private void comboBox1_SelectedIndexChanged(object sender, EventArgs e)
         {
-            int idx;
-            if (comboBox1.SelectedIndex == 0) idx = (int)connstate.CHOOSE;
-            else idx = (int)connstate.IDLE; 
-            set_connection_active((connstate)idx);
+            set_connection_active(comboBox1.SelectedIndex == 0 ? connstate.CHOOSE : connstate.IDLE);
             connectbutton.Enabled = !(comboBox1.SelectedIndex == 0);
             // Picking a port cancels the countdown. Going back to the placeholder does not restart
             // it.
@@ -391,22 +388,20 @@ namespace TouchITPlugin
                 bufsplit = RxString.Split(new char[] { '\n' });
                 RxString = "";
             }
-            string[] array = bufsplit;
-            for (int j = 0; j < array.Length; j++)
+            foreach (string bufline in bufsplit)
             {
-                string bufline = array[j];
-                string blkun = bufline.Trim();
-                if (blkun.Equals("")) continue;
+                string line = bufline.Trim();
+                if (line.Equals("")) continue;
 
-                if (blkun.EndsWith("DONE"))
+                if (line.EndsWith("DONE"))
                     tmr.Stop();
                 // The version is asked for only while currentver is 0.
-                if (blkun.StartsWith("OK") && currentver == 0)
+                if (line.StartsWith("OK") && currentver == 0)
                     serialPort1.Write("get /opt/config/version_history\n");
 
-                if (blkun.StartsWith("PUT:"))
+                if (line.StartsWith("PUT:"))
                 {
-                    if (blkun.EndsWith("START"))
+                    if (line.EndsWith("START"))
                     {
                         // Newer panels get only offsets 18421 up to 28672. datalen keeps this
                         // value afterwards.
@@ -415,11 +410,11 @@ namespace TouchITPlugin
                             datalen = 28672;
                         put_file_line();
                     }
-                    else if (blkun.Equals("PUT:CONT"))
+                    else if (line.Equals("PUT:CONT"))
                     {
                         put_file_line();
                     }
-                    else if (blkun.Equals("PUT:DONE"))
+                    else if (line.Equals("PUT:DONE"))
                     {
                         USBlabel.Text = "DONE";
                         set_connection_active(connstate.CONNECTED);
@@ -430,23 +425,21 @@ namespace TouchITPlugin
                         return;
                     }
                 }
-                else if (blkun.StartsWith("GET"))
+                else if (line.StartsWith("GET"))
                 {
                     // A data line is GET:path:hex, or has more than four fields with the path in
                     // field 3 and the hex in field 4.
-                    string[] words = blkun.Split(new char[] { ':' });
-                    if (blkun.EndsWith("START"))
+                    string[] words = line.Split(new char[] { ':' });
+                    if (line.EndsWith("START"))
                     {
                         // Bytes left over from an earlier transfer are dropped.
                         fileb.Clear();
                     }
-                    else if (blkun.EndsWith("DONE"))
+                    else if (line.EndsWith("DONE"))
                     {
                         if (words[1].Equals("/opt/config/version_history"))
                         {
-                            byte[] barr = fileb.ToArray();
-                            Encoding aEncoding = Encoding.ASCII;
-                            string aText = aEncoding.GetString(barr);
+                            string aText = Encoding.ASCII.GetString(fileb.ToArray());
                             string[] verparts = aText.Split(new char[] { '.' });
                             // An empty reply or a non-numeric major part leaves currentver at 0
                             // and the dialog unconnected.

@@ -33,7 +33,7 @@ namespace TouchITPlugin
    )
       {
             // The standard image is built first. The panel upload is added on top of it.
-            IDeviceCreateImage theStd = new StdDeviceCreateImageClass() as IDeviceCreateImage;
+            IDeviceCreateImage theStd = new StdDeviceCreateImageClass();
             theStd.CreateImage(
                 pDeviceData,
                 pTarget,
@@ -49,37 +49,36 @@ namespace TouchITPlugin
               imageHelper.Attach(pImage, ppProcedureStream);
               ResourceLocation location = new ResourceLocation(
                   ADDRESS_SPACE.ADDRESS_SPACE_EEPROM,
-                  (uint)(0x0000 + 0x4000)
+                  0x4000
               );
               
-              ImageSegment segment;
-              segment = imageHelper.FindImageSegment(location);
+              ImageSegment segment = imageHelper.FindImageSegment(location);
               pImage = imageHelper.CreateNativeSegments();
               ppProcedureStream = imageHelper.CreateProcedureStream();
               // 0x10000-byte buffer indexed by address: 0x4000 zeros, then the EEPROM segment from
               // 0x4000 on. The segment must be at most 0xC000 bytes, or the copy runs past the
               // end.
-              byte[] bufares = new byte[0x4000*4];
+              byte[] memory = new byte[0x4000*4];
               int cnt = 0;
               for (; cnt < (0x4000) ; cnt ++) // die ersten 0x4000 Bytes mit 0 initialisieren
               {
-                bufares[cnt] = 0;
+                memory[cnt] = 0;
               }
               for (int j = 0; j < segment.DataSize; j++) // daten einkopieren
               {
-                  bufares[cnt++] = segment.Data[j];
+                  memory[cnt++] = segment.Data[j];
               }
-              Form1 f1 = new Form1(bufares);
+              Form1 f1 = new Form1(memory);
               // Only No, from the ETS button or the countdown, returns with the standard image.
               // Yes and Cancel, including closing the window, throw to stop it.
-              DialogResult mydia = f1.ShowDialog();
+              DialogResult result = f1.ShowDialog();
               f1.Dispose();
-              if (mydia == DialogResult.Yes)
+              if (result == DialogResult.Yes)
               {
                   throw new System.InvalidOperationException("USB-Download done");
               }
 
-              if (mydia == DialogResult.Cancel)
+              if (result == DialogResult.Cancel)
               {
                   throw new System.InvalidOperationException("No Connection");
               }   
