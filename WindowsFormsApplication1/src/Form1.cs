@@ -175,7 +175,7 @@ namespace WindowsFormsApplication1
             lock (rxlock)
             {
                 rxposted = false;
-                if (!(RxString.EndsWith(("\n")) || RxString.EndsWith("DONE")))
+                if (!(RxString.EndsWith("\n") || RxString.EndsWith("DONE")))
                     return;
 
                 stringArray = RxString.Split('\n');
@@ -279,7 +279,7 @@ namespace WindowsFormsApplication1
                         var words = st.Split(':');
                         if (words[2].Equals("/opt/bin/logic/functions"))
                         {
-                            if (words[1].Equals(("0")))
+                            if (words[1].Equals("0"))
                                 functions_listbox.Items.Clear();
 
                             //handle tst.lua with care. May get deleted!
@@ -288,19 +288,19 @@ namespace WindowsFormsApplication1
                         }
                         if (words[2].Equals("/opt/languages/usr"))
                         {
-                            if (words[1].Equals(("0")))
+                            if (words[1].Equals("0"))
                                 languagebox.Items.Clear();
                             languagebox.Items.Add(words[3]);
                         }
                         if (words[2].Equals("/opt/images/usr/screensaver"))
                         {
-                            if (words[1].Equals(("0")))
+                            if (words[1].Equals("0"))
                                 screensaverbox.Items.Clear();
                             screensaverbox.Items.Add(words[3]);
                         }
                         if (words[2].Equals("/opt/icons/usr"))
                         {
-                            if (words[1].Equals(("0")))
+                            if (words[1].Equals("0"))
                                 usericonsbox.Items.Clear();
                             usericonsbox.Items.Add(words[3]);
                         }
@@ -816,7 +816,7 @@ namespace WindowsFormsApplication1
                     tabPage2.Enabled = true;
                     // The Slideshow tab is only used below 3000; from 3000 the Screensaver tab
                     // uploads several files itself.
-                    tabPage3.Enabled = currentver < 3000 ? true : false;
+                    tabPage3.Enabled = currentver < 3000;
                     tabPage4.Enabled = true;
                     tabPage5.Enabled = true;
                     tabPage6.Enabled = true;
@@ -824,8 +824,8 @@ namespace WindowsFormsApplication1
                     tabPage8.Enabled = true;
                     // Snapshots need a version above 1008; including the KNX configuration needs
                     // one above 3007.
-                    make_snapshot_button.Enabled = currentver > 1008 ? true : false;
-                    knx_config_include.Enabled = currentver > 3007 ? true : false;
+                    make_snapshot_button.Enabled = currentver > 1008;
+                    knx_config_include.Enabled = currentver > 3007;
                     connect_button.Text = "Disconnect";
                     print_label_status("CONNECTED ");
                     break;
