@@ -72,7 +72,7 @@ namespace WELROTRO.DownloadImageHelper
       // Byte 0 is the extended marker 0xF0 (ADM1_Extended), and byte 1 holds the extended code.
       // The payload therefore starts at byte 2, so at most 14 payload bytes fit in the 16-byte
       // record. Any further payload bytes are dropped without notice.
-      _procedureData [ 0 ] = 240; //= this tells the interpreter that it is an extended code
+      _procedureData [ 0 ] = (byte) EibAdm1Codes.ADM1_Extended; //= this tells the interpreter that it is an extended code
       _procedureData [ 1 ] = (byte) adm1ExtCode;
       CopyDataWithTargetOffset ( data, _procedureData, 2 );
     }
@@ -811,9 +811,9 @@ namespace WELROTRO.DownloadImageHelper
     public static Procedure CreateObjectTypeLoadImagePropertyProcedure ( ushort objectType, byte occurrence, byte propertyID, ushort start, ushort count )
     {
       byte [] buffer = new byte [ MaxProcedureLength - 1 ];
-      // Written through ADM1_Extended, so the record reads 0xF0, then 4 (the value of
-      // ADM1_LoadImage in EibAdm1ExtendedCodes), and then the object type.
-      buffer [ 0 ] = 4;
+      // Written through ADM1_Extended, so the record reads 0xF0, then ADM1_LoadImage, and then
+      // the object type.
+      buffer [ 0 ] = (byte) EibAdm1ExtendedCodes.ADM1_LoadImage;
       buffer [ 1 ] = (byte) ( objectType >> 8 );
       buffer [ 2 ] = (byte) ( objectType & 0xff );
       buffer [ 3 ] = occurrence;
@@ -1424,9 +1424,8 @@ namespace WELROTRO.DownloadImageHelper
     public static Procedure CreateDeclarePropertyProcedure ( byte objectIndex, byte propertyID, byte propertyType, ushort maxElements, byte access, bool writeable )
     {
       byte [] buffer = new byte [ MaxProcedureLength - 1 ];
-      // The record reads 0xF0 then 15, which is ADM1_DeclarePropDescr in EibAdm1ExtendedCodes. The
-      // constant 4 follows.
-      buffer [ 0 ] = 15;
+      // The record reads 0xF0 then ADM1_DeclarePropDescr. The constant 4 follows.
+      buffer [ 0 ] = (byte) EibAdm1ExtendedCodes.ADM1_DeclarePropDescr;
       buffer [ 1 ] = 4;
       buffer [ 2 ] = objectIndex;
       buffer [ 3 ] = propertyID;
@@ -1567,7 +1566,7 @@ namespace WELROTRO.DownloadImageHelper
         {
           return (EibAdm1Codes) ( this._procedureData [ 0 ] & 0x0f );
         }
-        else if ( this._procedureData [ 0 ] == 240 ) //= 0xf0 = 240
+        else if ( this._procedureData [ 0 ] == (byte) EibAdm1Codes.ADM1_Extended )
         {
           return (EibAdm1Codes) this._procedureData [ 1 ];
         }

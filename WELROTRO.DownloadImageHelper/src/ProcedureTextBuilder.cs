@@ -11,7 +11,7 @@ namespace WELROTRO.DownloadImageHelper
 	{
 		public static string GetTextFor(Procedure procedure)
 		{
-			IProcedureInterpreterDisp procedureInterpreter = ((IProcedureInterpreterDisp) new Adm1InterpreterClass());
+			IProcedureInterpreterDisp procedureInterpreter = new Adm1InterpreterClass();
 			procedureInterpreter.Procedure = procedure.ProcedureData;
 
 			IProcedureText procedureText = ((IProcedureText) procedureInterpreter);
